@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using Sonic.PluginFramework;
+using Framework = Sonic.UTrace;
 
 namespace Sonic.PluginFramework
 {

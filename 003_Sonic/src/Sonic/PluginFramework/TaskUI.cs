@@ -6,6 +6,7 @@ using System;
 using System.Resources;
 using PelvaNia.Framework;
 using System.Windows.Controls.Primitives;
+using Framework = Sonic.UTrace;
 
 namespace Sonic.PluginFramework
 {
