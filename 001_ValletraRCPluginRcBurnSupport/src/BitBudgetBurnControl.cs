@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using RxCommonUI;
 using System.Xml;
 using System;
 using System.Windows.Controls.Primitives;
@@ -10,6 +9,7 @@ using System.Resources;
 using RCEngineLib;
 using System.Windows.Automation.Peers;
 using Valletra.RCPlugin.RcBurnSupport;
+using Sonic.PluginFramework;
 
 namespace Valletra.RCPlugin.RcBurnSupport {
 	/// <summary>
@@ -27,7 +27,7 @@ namespace Valletra.RCPlugin.RcBurnSupport {
 		ListBox _DVDList = null;
         ListBox _HDList = null;
 
-		public static RoutedCommand BurnCommand = new RoutedCommand("BurnCommand", typeof(BitBudgetBurnControl));
+		public static RoutedCommand BurnCommand = PelvaNia.Framework.TaskCommands.Burn;
 		public static RoutedCommand OpenMediaTypesCommand = new RoutedCommand("OpenMediaTypesCommand", typeof(BitBudgetBurnControl));
 
 		#region DependencyProperties
@@ -307,6 +307,35 @@ namespace Valletra.RCPlugin.RcBurnSupport {
 
 			CommandManager.RegisterClassCommandBinding(typeof(BitBudgetBurnControl),
 				new CommandBinding(OpenMediaTypesCommand, OnOpenMediaTypesCommand));
+		}
+
+		/// <summary>
+		/// Follows the RCEngine service's engine for discs coming and going. The disc types are handed
+		/// to the template once the Loaded handler has hooked its parts.
+		/// </summary>
+		public BitBudgetBurnControl() {
+			Loaded += new RoutedEventHandler(BitBudgetBurnControl_Loaded);
+			Loaded += delegate { DiscTypeData = DiscTypes.DocumentElement; };
+			if (!DesignerProperties.GetIsInDesignMode(this)) {
+				_EnginePx = PluginMgr.Current.ServiceList["RCEngine"].GetService(typeof(EnginePxClass)) as EnginePx;
+				_EnginePx.OnNewMedia += new MediaEventHandler(_EnginePx_OnNewMedia);
+				_EnginePx.OnNoMedia += new MediaEventHandler(_EnginePx_OnNoMedia);
+			}
+		}
+
+		private static XmlDocument _DiscTypes;
+
+		/// <summary>
+		/// The blank disc types, read once from this assembly.
+		/// </summary>
+		private static XmlDocument DiscTypes {
+			get {
+				if (_DiscTypes == null) {
+					_DiscTypes = new XmlDocument();
+					_DiscTypes.Load(typeof(BitBudgetBurnControl).Assembly.GetManifestResourceStream("DiscTypes.xml"));
+				}
+				return _DiscTypes;
+			}
 		}
 
 		/// <summary>

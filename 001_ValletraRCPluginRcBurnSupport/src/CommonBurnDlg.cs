@@ -3,6 +3,7 @@ using System.Windows;
 using Valletra.WPF.Windows;
 using System.Text;
 using RCEngineLib;
+using UTrace = Sonic.UTrace.UTrace;
 
 namespace Valletra.RCPlugin.RcBurnSupport
 {

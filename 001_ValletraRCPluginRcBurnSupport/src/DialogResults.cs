@@ -5,7 +5,7 @@ namespace Valletra.RCPlugin.RcBurnSupport
     /// </summary>
     public enum DiscToolsDlgResult
     {
-        NoError,
+        Success,
         GenericError,
         IncompatibleMedia,
         StartupError,

@@ -4,22 +4,13 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using Sonic.PluginFramework;
-using Valletra.RCPlugin.RcFramework;
-using Valletra.RCLib;
-using Publics = RcFrameworkEngine4.Bridge.Publics;
-using Valletra.RCLib.Tasks;
-using Valletra.RCLib.Files;
 using System.Windows;
 using System.Windows.Controls;
-using Valletra.WPF.Commands;
-using Valletra.WPF.Controls.Themes;
-using Valletra.WPF.CommonDialogs;
-using Valletra.WPF.Helpers;
 using Valletra.WPF.Windows;
 using Valletra.WPF.Windows.Controls;
 using System.Xml.Serialization;
-using Valletra.RXSvc;
 using System.Globalization;
+using UTrace = Sonic.UTrace.UTrace;
 
 namespace Valletra.RCPlugin.RcBurnSupport
 {

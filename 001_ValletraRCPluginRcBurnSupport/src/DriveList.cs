@@ -22,6 +22,20 @@ namespace Valletra.RCPlugin.RcBurnSupport
     /// </summary>
     public class DriveList : ObservableCollection<DriveItem>
     {
+        /// <summary>
+        /// Lists the drives of the RCEngine service's engine and follows its device changes and
+        /// rescans.
+        /// </summary>
+        public DriveList()
+        {
+            _EnginePx = PluginMgr.Current.ServiceList["RCEngine"].GetService(typeof(EnginePxClass)) as EnginePx;
+            _CustomItems = new List<DriveItem>();
+            _View = (CollectionView)CollectionViewSource.GetDefaultView(this);
+            _EnginePx.OnDeviceChange += new DeviceChangeEventHandler(_EnginePx_OnDeviceChange);
+            _EnginePx.OnRescannedForDrives += new RescannedForDrivesEventHandler(enginePx_OnRescannedForDrives);
+            SetupDriveList();
+        }
+
         // tell the engine to scan for drives after inserting or removing media
         private void _EnginePx_OnDeviceChange(bool added, int unitMask)
         {

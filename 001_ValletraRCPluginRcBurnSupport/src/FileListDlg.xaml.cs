@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Valletra.WPF.Windows;
+using UTrace = Sonic.UTrace.UTrace;
 
 namespace Valletra.RCPlugin.RcBurnSupport
 {

@@ -1,12 +1,10 @@
 using System;
 using System.Runtime.InteropServices;
-using Valletra.RCLib;
 using Sonic.PluginFramework;
-using Publics = RcFrameworkEngine4.Bridge.Publics;
 using RCEngineLib;
-using DriveCOM;
 using System.IO;
 using RcBurnSupport.Properties;
+using UTrace = Sonic.UTrace.UTrace;
 
 namespace Valletra.RCPlugin.RcBurnSupport
 {
