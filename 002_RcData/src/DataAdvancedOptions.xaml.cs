@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 
 using RcData.Properties;
 using Valletra.RCPlugin.RcBurnSupport;
-using Valletra.RxCommonUI;
 using Sonic.PluginFramework;
 
 namespace RcData

@@ -7,7 +7,6 @@ using System.Windows.Data;
 
 using RcData.Properties;
 using Valletra.RCPlugin.RcBurnSupport;
-using Valletra.RxCommonUI;
 using Sonic.PluginFramework;
 
 

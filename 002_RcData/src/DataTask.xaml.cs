@@ -7,7 +7,6 @@ namespace RcData
     using System.Windows.Controls.Primitives;
     using System.Windows.Input;
     using System.Windows.Data;
-    using ValletraGlobal;
     using RCEngineLib;
     using RcBurnSupport;
     using Valletra.RCPlugin.RcBurnSupport;
@@ -21,6 +20,7 @@ namespace RcData
     using System.Collections;
     using Microsoft.Win32;
     using System.IO;
+    using UTrace = Sonic.UTrace.UTrace;
    
     /// <summary>
     /// Interaction logic for DataTask.xaml
@@ -94,6 +94,55 @@ namespace RcData
         /// than from StartRecord.
         /// </summary>
         private StartDiscTaskType _SpanningStartFlags;
+
+        /// <summary>
+        /// Sets up the engine's data-disc task with its events, the file list over its container,
+        /// the drive wiring and the Quick Find list.
+        /// </summary>
+        public DataTask()
+        {
+            InitializeComponent();
+
+            EnginePx engine = PluginMgr.Current.ServiceList["RCEngine"].GetService(typeof(EnginePxClass)) as EnginePx;
+            _DataTask = engine.CreateDataDiscTask();
+            _DataTask.OnProgress += new ProgressEventHandler(discTask_OnProgress);
+            _DataTask.OnComplete += new TaskEventHandler(discTask_OnComplete);
+            _DataTask.OnError += new TaskErrorEventHandler(discTask_OnError);
+            _DataTask.OnCancelled += new TaskEventHandler(discTask_OnCancelled);
+            _DataTask.OnInsertMedia += new InsertMediaEventHandler(discTask_OnInsertMedia);
+            _DataTask.OnInsertNextMedia += new InsertMediaEventHandler(_DataTask_OnInsertNextMedia);
+            _DataTask.OnFileError += new FileErrorEventHandler(_DataTask_OnFileError);
+            _DataTask.OnCatalogFileError += new FileErrorEventHandler(_DataTask_OnCatalogFileError);
+            _DataTask.OnFileCheckEnd += new FileCheckEndEventHandler(_DataTask_OnFileCheckEnd);
+            _DataTask.OnScanStart += new ScanStartEventHandler(_DataTask_OnScanStart);
+            _DataTask.OnScanProgress += new ScanProgressEventHandler(_DataTask_OnScanProgress);
+            _DataTask.OnScanEnd += new TaskEventHandler(_DataTask_OnScanEnd);
+            _DataTask.fileContainer.OnReplace += new ReplaceEventHandler(fileContainer_OnReplace);
+
+            _FileItems = new FileInfoItems(_DataTask.fileContainer);
+            _FileItems.ContainerSizeKBChanged += new ContainerSizeKBChangedEventHandler(_FileItems_ContainerSizeKBChanged);
+            _FilesInError = new Valletra.RCPlugin.RcBurnSupport.FileListItems();
+            _LargeFilesInError = new Valletra.RCPlugin.RcBurnSupport.FileListItems();
+
+            _FileItemsView = new CollectionViewSource();
+            _FileItemsView.Source = _FileItems.DisplayedFiles;
+            ((ListCollectionView)_FileItemsView.View).CustomSort = new FolderSorter();
+            FileBurnList.ItemsSource = _FileItemsView.View;
+            FileBurnList.SelectionChanged += new SelectionChangedEventHandler(FileBurnList_SelectionChanged);
+            FileBurnList.KeyDown += new KeyEventHandler(FileBurnList_KeyDown);
+            FileBurnList.MouseDown += new MouseButtonEventHandler(FileBurnList_MouseDown);
+            FileBurnList.MouseDoubleClick += new MouseButtonEventHandler(FileBurnList_MouseDoubleClick);
+            FileBurnList.DragOver += new DragEventHandler(FileBurnList_DragOver);
+            FileBurnList.Drop += new DragEventHandler(FileBurnList_Drop);
+
+            engine.OnNewMedia += new MediaEventHandler(_Engine_OnNewMedia);
+            BitBudgetBurn.SetDriveList(this.Resources["MyDriveList"] as Valletra.RCPlugin.RcBurnSupport.DriveList);
+            BitBudgetBurn.CommandTarget = this;
+
+            QS_Initialize();
+            SelectDefaultDrive();
+            DisplayPathTreeControl();
+        }
 
         /// <summary>
         /// Keeps the budget bar in step with every size change the container reports.
@@ -475,7 +524,7 @@ namespace RcData
             {
                 // Backspace goes up one level and records the current folder in history. For \a\b\
                 // the trim gives \a\b and GetDirectoryName gives \a. At the root nothing happens.
-                case Key.Back:
+                case System.Windows.Input.Key.Back:
                     if (_FileItems.CurrentMediaPath != System.IO.Path.DirectorySeparatorChar.ToString())
                     {
                         _PathHistory.Push(_FileItems.CurrentMediaPath);
@@ -484,14 +533,14 @@ namespace RcData
                         DisplayPathTreeControl();
                     }
                     break;
-                case Key.Delete:
+                case System.Windows.Input.Key.Delete:
                     FileBurnList_RemoveSelectedItems();
                     break;
-                case Key.F2:
+                case System.Windows.Input.Key.F2:
                     FileBurnList_EditSelectedItem();
                     break;
                 // Enter opens a folder, or commits the name when the item is being edited.
-                case Key.Return:
+                case System.Windows.Input.Key.Return:
                     if (FileBurnList.SelectedItem != null)
                     {
                         FileInfoItem item = FileBurnList.SelectedItem as FileInfoItem;
@@ -506,7 +555,7 @@ namespace RcData
                     }
                     break;
                 // Escape abandons the edit and restores the item's default name.
-                case Key.Escape:
+                case System.Windows.Input.Key.Escape:
                     if (FileBurnList.SelectedItem != null)
                     {
                         FileInfoItem item = FileBurnList.SelectedItem as FileInfoItem;
@@ -1095,6 +1144,28 @@ namespace RcData
             return successInNukingProj;
         }
 
+        //--------------------------------------------------------
+
+        private void ConfigureNewProject()
+        {
+            // Starts an empty project at the root, with no history, no boot image and no loaded
+            // disc. The Tag marks the Load Disc uncheck as programmatic, so it asks nothing.
+            _FileItems.RemoveAll();
+            _FileItems.CurrentMediaPath = System.IO.Path.DirectorySeparatorChar.ToString();
+            ClearPathHistory();
+            _DataTask.ClearBootable();
+            if (_DataTask.DiscLoaded)
+            {
+                _DataTask.UnloadDisc();
+            }
+            LoadDiscButton.Tag = true;
+            LoadDiscButton.IsChecked = false;
+            LoadDiscButton.Tag = null;
+            MakeBootableButton.IsChecked = false;
+            DisplayPathTreeControl();
+            UpdateBitBudgetKBUsed();
+        }
+
 
         //--------------------------------------------------------
 
@@ -1434,7 +1505,7 @@ namespace RcData
                 driveList.GetSelectedDrive() != null &&
                 drive.index == driveList.GetSelectedDrive().index)
             {
-                BitBudgetBurn.ProjectType = Valletra.RCPlugin.RcBurnSupport.BitBudgetBurnControl.ProjectTypes.Undefined;
+                BitBudgetBurn.ProjectType = Valletra.RCPlugin.RcBurnSupport.BitBudgetBurnControl.ProjectTypes.BBBC_Data;
             }
         }
 
@@ -1645,16 +1716,15 @@ namespace RcData
                 string warning = (string)TryFindResource("StrSpanningWithTooLargeFiles");
                 FileListDlgResult swapResult = FileListDlg.Show(warning,
                                                                     _LargeFilesInError,
-                                                                    FileListDlgButtons.SwapCancel,
-                                                                    useString);
+                                                                    FileListDlgButtons.CustomYesNo,
+                                                                    useString, true);
 
                 switch (swapResult)
                 {
                     // Swapping changes the required media and rebuilds the catalog. The lists are
                     // cleared first because the rebuild refills them. Files still too large are
                     // shown once more but do not stop the burn.
-                    case FileListDlgResult.SwapDown:
-                    case FileListDlgResult.SwapUp:
+                    case FileListDlgResult.Custom:
                         discTask.mediaType = suggestedMediaType;
                         _DataTask.UnsetupCatalog();
                         _LargeFilesInError.Clear();
@@ -1667,8 +1737,8 @@ namespace RcData
                             {
                                 FileListDlg.Show(warning,
                                                     _LargeFilesInError,
-                                                    FileListDlgButtons.OK,
-                                                    useString);
+                                                    FileListDlgButtons.OKOnly,
+                                                    useString, true);
                             }
                         }
                         else
@@ -1676,7 +1746,7 @@ namespace RcData
                             res = false;
                         }
                         break;
-                    case FileListDlgResult.Continue:
+                    case FileListDlgResult.Yes:
                         res = true;						// allow user to continue
                         break;
                     case FileListDlgResult.No:

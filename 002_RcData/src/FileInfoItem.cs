@@ -8,6 +8,7 @@ using System.Windows;
 using System.IO;
 using System.ComponentModel;
 using System.Windows.Interop;
+using UTrace = Sonic.UTrace.UTrace;
 
 
 

@@ -1,7 +1,6 @@
 using Sonic.PluginFramework;
 using System.Configuration;
 using RcData.Properties;
-using Valletra.WPF.Windows.Media;
 
 namespace RcData
 {

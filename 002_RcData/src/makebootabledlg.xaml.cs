@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Shapes;
 using System.IO;
 using Valletra.RCPlugin.RcBurnSupport;
-using Valletra.WPF.Common;
 using Microsoft.Win32;
 using RCPlugin;
 using Valletra.WPF.Windows;
@@ -167,6 +166,39 @@ namespace  RcData
 
         private bool _RunningImageJob = false;
         private bool _CancelImageJob = false;
+        private bool _ImageRead = false;
+
+// Event handler for the OK button
+        private void OKBtn_Click(object sender, RoutedEventArgs e)
+        {
+            // With the floppy option the first removable drive is read into a temp image, which
+            // becomes the last image file; only OK is then shown, and it closes the dialog.
+            if (BootableFloppy.IsChecked == true && !_ImageRead)
+            {
+                string imageName = GetTempImageName();
+                FloppyReader test = new FloppyReader();
+                test.OnProgress += new FloppyProgressEventHandler(test_OnProgress);
+                _CancelImageJob = false;
+                _RunningImageJob = true;
+                ShowProgress();
+                bool read = test.ReadImage(_FirstFloppy, imageName);
+                _RunningImageJob = false;
+                if (!read)
+                {
+                    ShowImageSelection();
+                    return;
+                }
+                Properties.Settings.Default.LastImageFile = imageName;
+                _ImageRead = true;
+                DisplayOKSuccess();
+                return;
+            }
+
+            _Result = MessageBoxResult.OK;
+            Properties.Settings.Default.BootImageFromHD = (BootableImage.IsChecked == true);
+            Properties.Settings.Default.Save();
+            Close();
+        }
 // Event handler for the Cancel button
         private void CancelBtn_Click(object sender, RoutedEventArgs e)
         {

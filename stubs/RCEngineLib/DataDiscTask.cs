@@ -101,7 +101,7 @@ namespace RCEngineLib
         /// Checks the files, then records the layout. Missing sources are reported one by one, then
         /// the check's end, whose handler may cancel.
         /// </summary>
-        public ProjectResultType Start(StartDiscTaskType flags)
+        public override ProjectResultType Start(StartDiscTaskType flags)
         {
             ProjectResultType result = CheckFiles();
             if (result == ProjectResultType.kSuccess)

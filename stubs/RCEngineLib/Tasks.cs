@@ -7,7 +7,7 @@ namespace RCEngineLib
 {
     public delegate void ProgressEventHandler(TaskProgressPx progress);
     public delegate void TaskEventHandler();
-    public delegate void ErrorEventHandler(TaskErrorPx error);
+    public delegate void TaskErrorEventHandler(TaskErrorPx error);
     public delegate void InsertMediaEventHandler(DrivePx drive, NeedMediaType mediaType, out bool cancel);
 
     public class TaskProgressPx
@@ -63,7 +63,7 @@ namespace RCEngineLib
         public event ProgressEventHandler OnProgress;
         public event TaskEventHandler OnComplete;
         public event TaskEventHandler OnCancelled;
-        public event ErrorEventHandler OnError;
+        public event TaskErrorEventHandler OnError;
         public event InsertMediaEventHandler OnInsertMedia;
 
         public DrivePx drive { get; set; }
@@ -81,6 +81,19 @@ namespace RCEngineLib
         public void cancel()
         {
             _Cancel = true;
+        }
+
+        /// <summary>
+        /// Starts the task on its drive; kSuccess when it runs.
+        /// </summary>
+        public virtual ProjectResultType Start(StartDiscTaskType flags)
+        {
+            ProjectResultType result = CheckDrive(0);
+            if (result == ProjectResultType.kSuccess)
+            {
+                Run(flags, 0, null);
+            }
+            return result;
         }
 
         /// <summary>

@@ -1,0 +1,3 @@
+using Sonic.PluginFramework;
+
+[assembly: PluginClassType(typeof(RcData.MyPlugin))]
