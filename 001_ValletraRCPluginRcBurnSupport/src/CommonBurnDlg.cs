@@ -473,11 +473,11 @@ namespace Valletra.RCPlugin.RcBurnSupport
             }
 
             // Open or close the tray if they can be.
-            if( drive.TrayState == TrayStateType.TS_NormalOpen )
+            if( drive.TrayState == TrayStateType.TS_NormalClosed )
             {
                 drive.Eject( false );
             }
-            else if( drive.TrayState == TrayStateType.TS_NormalClosed )
+            else if( drive.TrayState == TrayStateType.TS_NormalOpen )
             {
                 drive.Close( true );
             }

@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 
 namespace Sonic.PluginFramework
 {
@@ -83,6 +85,16 @@ namespace Sonic.PluginFramework
         {
             foreach (string path in Directory.GetFiles(folder, "*.dll"))
             {
+                // Loaded by name first, into the context where the plug-ins' references to each
+                // other bind, so that a plug-in and the code using it share one copy of it.
+                try
+                {
+                    Assembly.Load(AssemblyName.GetAssemblyName(path));
+                }
+                catch (BadImageFormatException)
+                {
+                    continue;
+                }
                 Plugin plugin = Plugin.Load(path);
                 if (plugin == null)
                 {
