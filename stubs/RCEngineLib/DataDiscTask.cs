@@ -205,7 +205,8 @@ namespace RCEngineLib
         }
 
         /// <summary>
-        /// Records one disc of the catalog; from the second disc on, the next blank disc is asked for.
+        /// Records one disc of the catalog. From the second disc on, a disc in the drive that is not
+        /// blank makes it ask for the next one.
         /// </summary>
         public ProjectResultType RecordDisc(StartDiscTaskType flags, int discIndex)
         {
@@ -213,7 +214,7 @@ namespace RCEngineLib
             {
                 return ProjectResultType.kErrGeneralFailure;
             }
-            if (discIndex > 0 && OnInsertNextMedia != null)
+            if (discIndex > 0 && !drive.get_Disc(DiscInfoType.kDiscInfoCurrent).Blank && OnInsertNextMedia != null)
             {
                 bool cancel;
                 OnInsertNextMedia(drive, mediaType, out cancel);
