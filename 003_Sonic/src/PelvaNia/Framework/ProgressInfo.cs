@@ -56,18 +56,17 @@ namespace PelvaNia.Framework
 		}
 
 		/// <summary>
-		/// Speeds are held in hundredths of "x", so 1600 shows as "16.0x" and 1234 as "12.34x";
-		/// zero shows as empty.
+		/// Speeds are held in hundredths of "x", so 1600 shows as "16.00x", 1234 as "12.34x" and
+		/// 805 as "8.05x"; zero shows as empty.
 		/// </summary>
 		public string CurrentSpeedText
 		{
 			get
 			{
-				// The fraction is not zero-padded: 805 gives "8.5x", not "8.05x".
 				if (_CurrentSpeed == 0)
 					return "";
 				else
-					return string.Format("{0:D}.{1:D}x", (int)(_CurrentSpeed/100), (int)(_CurrentSpeed%100));
+					return string.Format("{0:D}.{1:D2}x", (int)(_CurrentSpeed/100), (int)(_CurrentSpeed%100));
 			}
 		}
 
@@ -78,7 +77,7 @@ namespace PelvaNia.Framework
 				if (_TargetSpeed == 0)
 					return "";
 				else
-					return string.Format("{0:D}.{1:D}x", (int)(_TargetSpeed / 100), (int)(_TargetSpeed % 100));
+					return string.Format("{0:D}.{1:D2}x", (int)(_TargetSpeed / 100), (int)(_TargetSpeed % 100));
 			}
 		}
 
