@@ -24,6 +24,7 @@ namespace RCEngineLib
         private List<ScanCategory> _ScanCategories = new List<ScanCategory>();
         private List<FileInfoPx> _Catalog;
         private int _CatalogDiscKB;
+        private long _CatalogKB;
 
         public event InsertMediaEventHandler OnInsertNextMedia;
         public event FileErrorEventHandler OnFileError;
@@ -195,6 +196,7 @@ namespace RCEngineLib
                 }
             }
             _CatalogDiscKB = mediaKBSize;
+            _CatalogKB = totalKB;
             discCount = mediaKBSize > 0 ? (int)((totalKB + mediaKBSize - 1) / mediaKBSize) : 0;
             return ProjectResultType.kSuccess;
         }
@@ -223,12 +225,7 @@ namespace RCEngineLib
                     return ProjectResultType.kErrInsertMediaCancelled;
                 }
             }
-            long catalogKB = 0;
-            foreach (FileInfoPx file in _Catalog)
-            {
-                catalogKB += FileContainerPx.SizeKB((long)file.FileSizeKB * 1024);
-            }
-            long discKB = Math.Min(_CatalogDiscKB, catalogKB - (long)discIndex * _CatalogDiscKB);
+            long discKB = Math.Min(_CatalogDiscKB, _CatalogKB - (long)discIndex * _CatalogDiscKB);
             ProjectResultType result = CheckDrive(discKB);
             if (result == ProjectResultType.kSuccess)
             {

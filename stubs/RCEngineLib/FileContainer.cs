@@ -111,7 +111,8 @@ namespace RCEngineLib
 
         private static string FolderPath(string mediaPath)
         {
-            return "\\" + string.Join("\\", Split(mediaPath)) + (Split(mediaPath).Length > 0 ? "\\" : "");
+            string[] names = Split(mediaPath);
+            return names.Length == 0 ? "\\" : "\\" + string.Join("\\", names) + "\\";
         }
 
         private static Entry FromDisk(string source)
