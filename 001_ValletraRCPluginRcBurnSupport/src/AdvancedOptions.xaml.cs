@@ -105,7 +105,9 @@ namespace Valletra.RCPlugin.RcBurnSupport
             try
             {
                 // Setting the index raises _OnDriveSelectionChanged, which fills the speed combos.
+                // The binding already selected the first drive, so the selection is cleared first.
                 // If that throws, the catch hides all three speed rows.
+                DriveCombobox.SelectedIndex = -1;
                 DriveCombobox.SelectedIndex = 0;
             }
             catch
@@ -183,6 +185,11 @@ namespace Valletra.RCPlugin.RcBurnSupport
         {
             if (e.AddedItems.Count == 0)
                 return;     // can't do anything else
+
+            // InitializeComponent selects the first drive before the speed caches and combos exist;
+            // the constructor selects it again once they do.
+            if (_CDSpeeds == null)
+                return;
 
             // The marker and custom items have EngineIndex -1, and get_drive is called with it
             // anyway. The result, or a lookup failure, then lands in the catches below.
