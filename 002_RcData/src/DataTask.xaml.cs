@@ -1292,6 +1292,7 @@ namespace RcData
             // Starts a burn. Controls are disabled before configuring so nothing changes
             // mid-setup, and each failed step re-enables them.
             DisableControls();
+            ProgressData.IsCancelEnabled = true;
             if (ConfigureJob(Properties.Settings.Default.EnableSpanning))
             {
                 if (!CommonBurnDlg.TryLockPath((_DataTask as DiscTaskPx).drive, this))
