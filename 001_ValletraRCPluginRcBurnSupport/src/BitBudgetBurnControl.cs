@@ -315,12 +315,16 @@ namespace Valletra.RCPlugin.RcBurnSupport {
 		/// </summary>
 		public BitBudgetBurnControl() {
 			Loaded += new RoutedEventHandler(BitBudgetBurnControl_Loaded);
-			Loaded += delegate { DiscTypeData = DiscTypes.DocumentElement; };
+			Loaded += new RoutedEventHandler(BitBudgetBurnControl_LoadDiscTypes);
 			if (!DesignerProperties.GetIsInDesignMode(this)) {
 				_EnginePx = PluginMgr.Current.ServiceList["RCEngine"].GetService(typeof(EnginePxClass)) as EnginePx;
 				_EnginePx.OnNewMedia += new MediaEventHandler(_EnginePx_OnNewMedia);
 				_EnginePx.OnNoMedia += new MediaEventHandler(_EnginePx_OnNoMedia);
 			}
+		}
+
+		private void BitBudgetBurnControl_LoadDiscTypes(object sender, RoutedEventArgs e) {
+			DiscTypeData = DiscTypes.DocumentElement;
 		}
 
 		private static XmlDocument _DiscTypes;

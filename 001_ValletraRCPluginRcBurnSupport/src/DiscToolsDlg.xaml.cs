@@ -26,13 +26,30 @@ namespace Valletra.RCPlugin.RcBurnSupport
             EnginePx engine = PluginMgr.Current.ServiceList["RCEngine"].GetService(typeof(EnginePxClass)) as EnginePx;
             _ToolTask = engine.CreateToolTask();
             _ToolTask.drive = drive;
-            _ToolTask.OnProgress += delegate(TaskProgressPx progress) { _Progress.Value = progress.Percent; };
-            _ToolTask.OnComplete += delegate { Finish(DiscToolsDlgResult.Success); };
-            _ToolTask.OnCancelled += delegate { Finish(DiscToolsDlgResult.UserCancelled); };
-            _ToolTask.OnError += delegate(TaskErrorPx error)
-            {
-                Finish(error.Error == ProjectResultType.kErrIncompatibleMedia ? DiscToolsDlgResult.IncompatibleMedia : DiscToolsDlgResult.GenericError);
-            };
+            _ToolTask.OnProgress += new ProgressEventHandler(_ToolTask_OnProgress);
+            _ToolTask.OnComplete += new TaskEventHandler(_ToolTask_OnComplete);
+            _ToolTask.OnCancelled += new TaskEventHandler(_ToolTask_OnCancelled);
+            _ToolTask.OnError += new TaskErrorEventHandler(_ToolTask_OnError);
+        }
+
+        private void _ToolTask_OnProgress(TaskProgressPx progress)
+        {
+            _Progress.Value = progress.Percent;
+        }
+
+        private void _ToolTask_OnComplete()
+        {
+            Finish(DiscToolsDlgResult.Success);
+        }
+
+        private void _ToolTask_OnCancelled()
+        {
+            Finish(DiscToolsDlgResult.UserCancelled);
+        }
+
+        private void _ToolTask_OnError(TaskErrorPx error)
+        {
+            Finish(error.Error == ProjectResultType.kErrIncompatibleMedia ? DiscToolsDlgResult.IncompatibleMedia : DiscToolsDlgResult.GenericError);
         }
 
         public DiscToolsDlgResult DiscToolsDlgResult
