@@ -126,7 +126,14 @@ namespace RCEngineLib
                 entry.WriteTime = Directory.GetLastWriteTimeUtc(source).ToFileTimeUtc();
                 foreach (string child in Directory.GetFileSystemEntries(source))
                 {
-                    entry.Children.Add(FromDisk(child));
+                    try
+                    {
+                        entry.Children.Add(FromDisk(child));
+                    }
+                    catch (UnauthorizedAccessException)
+                    {
+                        // A folder the user may not read is passed over.
+                    }
                 }
             }
             else
