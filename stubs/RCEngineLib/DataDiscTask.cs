@@ -1,5 +1,6 @@
 // Stand-in for the recording engine RCEngineLib: the data-disc task. Its layout and the Quick Find scan
-// work on the user's real files; recording, like every task of the stand-in, records nothing.
+// work on the user's real files; recording, like every task of the stand-in, writes no data, and the
+// disc keeps the layout of what was recorded.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,9 +23,8 @@ namespace RCEngineLib
 
         private FileContainerPx _FileContainer = new FileContainerPx();
         private List<ScanCategory> _ScanCategories = new List<ScanCategory>();
-        private List<FileInfoPx> _Catalog;
-        private int _CatalogDiscKB;
-        private long _CatalogKB;
+        /// <summary>The files of each disc of a spanned project.</summary>
+        private List<List<FileInfoPx>> _Catalog;
 
         public event InsertMediaEventHandler OnInsertNextMedia;
         public event FileErrorEventHandler OnFileError;
@@ -57,17 +57,21 @@ namespace RCEngineLib
         public long TaskKBSizeFromTooFullError { get; private set; }
 
         /// <summary>
-        /// The KB the layout and the boot image take on disc.
+        /// The KB that the files not yet on the disc and the boot image take on disc.
         /// </summary>
         public long TaskKBSize
         {
             get
             {
-                int files, folders, sizeKB;
-                _FileContainer.GetCounts(out files, out folders, out sizeKB);
+                long sizeKB = FileContainerPx.SizeKB(_FileContainer.Files());
                 long bootKB = string.IsNullOrEmpty(BootablePath) ? 0 : FileContainerPx.SizeKB(new FileInfo(BootablePath).Length);
                 return sizeKB + bootKB;
             }
+        }
+
+        internal override bool Appending
+        {
+            get { return DiscLoaded; }
         }
 
         public void ClearBootable()
@@ -76,7 +80,8 @@ namespace RCEngineLib
         }
 
         /// <summary>
-        /// The disc in the virtual recorder is blank, so there is no session to load.
+        /// Brings the files and folders recorded on the disc into the layout, marked as on the
+        /// disc, so that a burn adds to them.
         /// </summary>
         public ProjectResultType LoadDisc()
         {
@@ -89,6 +94,7 @@ namespace RCEngineLib
             {
                 return ProjectResultType.kErrNoMediaDetected;
             }
+            _FileContainer.AddFromDisc(disc.Content);
             DiscLoaded = true;
             return ProjectResultType.kSuccess;
         }
@@ -99,25 +105,28 @@ namespace RCEngineLib
         }
 
         /// <summary>
-        /// Checks the files, then records the layout. Missing sources are reported one by one, then
-        /// the check's end, whose handler may cancel.
+        /// Checks the files, then records the layout, which the disc then holds. Missing sources
+        /// are reported one by one, then the check's end, whose handler may cancel. A project
+        /// larger than any disc the drive records is refused.
         /// </summary>
         public override ProjectResultType Start(StartDiscTaskType flags)
         {
             ProjectResultType result = CheckFiles();
-            if (result == ProjectResultType.kSuccess)
+            long taskKB = TaskKBSize;
+            if (result == ProjectResultType.kSuccess && drive != null && taskKB > LargestKB(drive))
             {
-                result = CheckDrive(TaskKBSize);
+                TaskKBSizeFromTooFullError = taskKB;
+                return ProjectResultType.kErrDestNotLargeEnough;
             }
             if (result == ProjectResultType.kSuccess)
             {
-                long freeKB = drive.get_Disc(DiscInfoType.kDiscInfoCurrent).FreeKB;
-                if (TaskKBSize > freeKB)
-                {
-                    TaskKBSizeFromTooFullError = TaskKBSize;
-                    return ProjectResultType.kErrDestNotLargeEnough;
-                }
-                Run(flags, TaskKBSize, null);
+                result = CheckDrive(taskKB);
+            }
+            if (result == ProjectResultType.kSuccess)
+            {
+                DiscPx disc = drive.get_Disc(DiscInfoType.kDiscInfoCurrent);
+                List<FileInfoPx> content = _FileContainer.Entries();
+                Run(flags, taskKB, delegate { disc.Record(content, taskKB); });
             }
             return result;
         }
@@ -149,8 +158,9 @@ namespace RCEngineLib
         }
 
         /// <summary>
-        /// Splits the layout over discs of the size the media type asks for, or of the disc in the
-        /// drive. A file larger than one disc is reported and left out.
+        /// Splits the files not yet on the disc over discs of the size the media type asks for, or
+        /// of the disc in the drive, filling each disc in layout order. A file larger than one disc
+        /// is reported and left out.
         /// </summary>
         public ProjectResultType SetupCatalog(out int mediaKBSize, out int discCount)
         {
@@ -170,15 +180,21 @@ namespace RCEngineLib
                 mediaKBSize = CD_KB_SIZE;
             else
             {
+                ProjectResultType result = CheckDrive(0);
+                if (result != ProjectResultType.kSuccess)
+                {
+                    return result;
+                }
                 DiscPx disc = drive.get_Disc(DiscInfoType.kDiscInfoCurrent);
                 mediaKBSize = (int)(disc.FreeKB + disc.UsedKB);
             }
-            _Catalog = new List<FileInfoPx>();
-            long totalKB = 0;
+            _Catalog = new List<List<FileInfoPx>>();
+            long discKB = 0;
             foreach (FileInfoPx file in _FileContainer.Files())
             {
                 bool cancel = false;
-                if (file.FileSizeKB >= mediaKBSize)
+                long fileKB = FileContainerPx.SizeKB(file.FileSize);
+                if (fileKB > mediaKBSize)
                 {
                     if (OnCatalogFileError != null)
                     {
@@ -187,17 +203,20 @@ namespace RCEngineLib
                 }
                 else
                 {
-                    _Catalog.Add(file);
-                    totalKB += FileContainerPx.SizeKB((long)file.FileSizeKB * 1024);
+                    if (_Catalog.Count == 0 || discKB + fileKB > mediaKBSize)
+                    {
+                        _Catalog.Add(new List<FileInfoPx>());
+                        discKB = 0;
+                    }
+                    _Catalog[_Catalog.Count - 1].Add(file);
+                    discKB += fileKB;
                 }
                 if (cancel)
                 {
                     return ProjectResultType.kErrUserCancelled;
                 }
             }
-            _CatalogDiscKB = mediaKBSize;
-            _CatalogKB = totalKB;
-            discCount = mediaKBSize > 0 ? (int)((totalKB + mediaKBSize - 1) / mediaKBSize) : 0;
+            discCount = _Catalog.Count;
             return ProjectResultType.kSuccess;
         }
 
@@ -207,8 +226,8 @@ namespace RCEngineLib
         }
 
         /// <summary>
-        /// Records one disc of the catalog. From the second disc on, a disc in the drive that is not
-        /// blank makes it ask for the next one.
+        /// Records one disc of the catalog, which the disc then holds. From the second disc on, a
+        /// disc in the drive that is not blank makes it ask for the next one.
         /// </summary>
         public ProjectResultType RecordDisc(StartDiscTaskType flags, int discIndex)
         {
@@ -216,20 +235,18 @@ namespace RCEngineLib
             {
                 return ProjectResultType.kErrGeneralFailure;
             }
-            if (discIndex > 0 && !drive.get_Disc(DiscInfoType.kDiscInfoCurrent).Blank && OnInsertNextMedia != null)
+            long discKB = FileContainerPx.SizeKB(_Catalog[discIndex]);
+            if (discIndex > 0 && !drive.get_Disc(DiscInfoType.kDiscInfoCurrent).Blank && OnInsertNextMedia != null
+                && !AskForMedia(OnInsertNextMedia, MediaNeeded(discKB)))
             {
-                bool cancel;
-                OnInsertNextMedia(drive, mediaType, out cancel);
-                if (cancel)
-                {
-                    return ProjectResultType.kErrInsertMediaCancelled;
-                }
+                return ProjectResultType.kErrInsertMediaCancelled;
             }
-            long discKB = Math.Min(_CatalogDiscKB, _CatalogKB - (long)discIndex * _CatalogDiscKB);
             ProjectResultType result = CheckDrive(discKB);
             if (result == ProjectResultType.kSuccess)
             {
-                Run(flags, discKB, null);
+                DiscPx disc = drive.get_Disc(DiscInfoType.kDiscInfoCurrent);
+                List<FileInfoPx> content = _Catalog[discIndex];
+                Run(flags, discKB, delegate { disc.Record(content, discKB); });
             }
             return result;
         }

@@ -1,5 +1,6 @@
 // Stand-in for the recording engine RCEngineLib: the engine, its drives and their discs. The drives
-// are a device, so the engine reports one virtual recorder holding a blank DVD and records nothing.
+// are a device, so the engine reports one virtual recorder holding a rewritable DVD, which keeps the
+// layout of what is recorded on it but no data.
 using System;
 using System.Collections.Generic;
 
@@ -127,7 +128,8 @@ namespace RCEngineLib
     }
 
     /// <summary>
-    /// The virtual recorder: writes CD and DVD, with a blank single-layer DVD-R in its tray.
+    /// The virtual recorder: writes CD and DVD, with one single-layer rewritable DVD, blank at
+    /// first, that stays in it across Eject and Close.
     /// </summary>
     public class DrivePx : IDrivePx
     {
@@ -208,9 +210,12 @@ namespace RCEngineLib
         /// </summary>
         internal DiscTaskPx Owner { get; set; }
 
+        /// <summary>
+        /// The disc, or an empty, invalid one while the tray is open.
+        /// </summary>
         public DiscPx get_Disc(DiscInfoType type)
         {
-            return _Disc;
+            return TrayState == TrayStateType.TS_NormalOpen ? new DiscPx() : _Disc;
         }
 
         public bool IsAvailable(out string runningTimeLeft)
@@ -257,6 +262,8 @@ namespace RCEngineLib
         /// <summary>Free and used space in 2048-byte sectors.</summary>
         public long Free { get; set; }
         public long Used { get; set; }
+        /// <summary>The files and folders recorded on the disc, as the layout held them.</summary>
+        internal List<FileInfoPx> Content { get; set; }
 
         public long FreeKB
         {
@@ -273,12 +280,25 @@ namespace RCEngineLib
             DiscPx disc = new DiscPx();
             disc.Valid = true;
             disc.Blank = true;
+            disc.Erasable = true;
             disc.RWCompatible = true;
             disc.DVD = true;
             disc.PhysicalType = MediaPhysicalType.Recordable_DVDR;
             disc.LogicalType = MediaLogicalType.MLT_Blank;
             disc.Free = DiscTaskPx.DVD_KB_SIZE / 2;
             return disc;
+        }
+
+        /// <summary>
+        /// Keeps what a task recorded, content that takes this many KB of the free space.
+        /// </summary>
+        internal void Record(List<FileInfoPx> content, long kb)
+        {
+            Content = content;
+            Blank = false;
+            LogicalType = MediaLogicalType.MLT_Data;
+            Used += kb / 2;
+            Free -= kb / 2;
         }
     }
 

@@ -24,7 +24,12 @@ namespace RCEngineLib
 
         public int FileSizeKB
         {
-            get { return (int)(((long)(uint)FileSizeHi << 32 | (uint)FileSizeLo) / 1024); }
+            get { return (int)(FileSize / 1024); }
+        }
+
+        internal long FileSize
+        {
+            get { return (long)(uint)FileSizeHi << 32 | (uint)FileSizeLo; }
         }
     }
 
@@ -229,6 +234,36 @@ namespace RCEngineLib
         }
 
         /// <summary>
+        /// Adds the entries recorded on a disc below the root, creating their folders, each marked
+        /// as on the disc; an entry already there is kept.
+        /// </summary>
+        internal void AddFromDisc(List<FileInfoPx> entries)
+        {
+            foreach (FileInfoPx info in entries)
+            {
+                string[] names = Split(info.MediaPath);
+                Entry folder = _Root;
+                for (int i = 0; i < names.Length; i++)
+                {
+                    Entry child = folder.Child(names[i]);
+                    if (child == null)
+                    {
+                        bool last = i == names.Length - 1;
+                        child = new Entry();
+                        child.Name = names[i];
+                        child.IsFolder = !last || (info.Attributes & FileAttributeType.kFileAttrDirectory) != 0;
+                        child.Source = child.IsFolder ? null : info.SourcePath;
+                        child.Size = child.IsFolder ? 0 : info.FileSize;
+                        child.WriteTime = (long)(uint)info.WriteTimeHi << 32 | (uint)info.WriteTimeLo;
+                        child.Attributes = (last ? info.Attributes : 0) | FileAttributeType.FAT_ON_DISC;
+                        folder.Children.Add(child);
+                    }
+                    folder = child;
+                }
+            }
+        }
+
+        /// <summary>
         /// Tells whether an entry exists; a missing one gives an info with an empty name.
         /// </summary>
         public bool GetFileInfo(string mediaPath, out FileInfoPx info)
@@ -332,27 +367,51 @@ namespace RCEngineLib
             return (bytes + 2047) / 2048 * 2;
         }
 
+        internal static long SizeKB(List<FileInfoPx> files)
+        {
+            long kb = 0;
+            foreach (FileInfoPx file in files)
+            {
+                kb += SizeKB(file.FileSize);
+            }
+            return kb;
+        }
+
         /// <summary>
-        /// Every file of the layout, in layout order.
+        /// Every file of the layout not yet on the disc, in layout order.
         /// </summary>
         internal List<FileInfoPx> Files()
         {
             List<FileInfoPx> files = new List<FileInfoPx>();
-            Collect(_Root, "\\", files);
+            Collect(_Root, "\\", files, false);
             return files;
         }
 
-        private static void Collect(Entry folder, string path, List<FileInfoPx> files)
+        /// <summary>
+        /// Every folder and file of the layout, each folder before what it holds.
+        /// </summary>
+        internal List<FileInfoPx> Entries()
+        {
+            List<FileInfoPx> entries = new List<FileInfoPx>();
+            Collect(_Root, "\\", entries, true);
+            return entries;
+        }
+
+        private static void Collect(Entry folder, string path, List<FileInfoPx> found, bool all)
         {
             foreach (Entry entry in folder.Children)
             {
                 if (entry.IsFolder)
                 {
-                    Collect(entry, path + entry.Name + "\\", files);
+                    if (all)
+                    {
+                        found.Add(Snapshot(entry, path));
+                    }
+                    Collect(entry, path + entry.Name + "\\", found, all);
                 }
-                else
+                else if (all || (entry.Attributes & FileAttributeType.FAT_ON_DISC) == 0)
                 {
-                    files.Add(Snapshot(entry, path));
+                    found.Add(Snapshot(entry, path));
                 }
             }
         }
