@@ -87,8 +87,10 @@ namespace Valletra.RCPlugin.RcBurnSupport
                     // if it is still locked (if it isn't an exception is thrown).
                     if (drive != null)
                     {
-                        drive.Lock = false;
-                        drive.LockTray = false;
+                        if (drive.Lock)
+                            drive.Lock = false;
+                        if (drive.LockTray)
+                            drive.LockTray = false;
                     }
                 }
 

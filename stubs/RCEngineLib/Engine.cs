@@ -201,8 +201,32 @@ namespace RCEngineLib
             }
         }
 
-        public bool Lock { get; set; }
-        public bool LockTray { get; set; }
+        private bool _Lock;
+        private bool _LockTray;
+
+        /// <summary>
+        /// Unlocking a drive or tray that is not locked throws, as the engine does.
+        /// </summary>
+        public bool Lock
+        {
+            get { return _Lock; }
+            set { _Lock = CheckUnlock(_Lock, value); }
+        }
+
+        public bool LockTray
+        {
+            get { return _LockTray; }
+            set { _LockTray = CheckUnlock(_LockTray, value); }
+        }
+
+        private static bool CheckUnlock(bool locked, bool value)
+        {
+            if (!locked && !value)
+            {
+                throw new InvalidOperationException("The drive is not locked.");
+            }
+            return value;
+        }
         public TrayStateType TrayState { get; private set; }
 
         /// <summary>

@@ -257,7 +257,7 @@ namespace RCEngineLib
                 Raise(context, delegate
                 {
                     drive.Owner = null;
-                    if (UnlockWhenDone)
+                    if (UnlockWhenDone && drive.Lock)
                     {
                         drive.Lock = false;
                     }

@@ -78,7 +78,10 @@ namespace Rc.Tests
 
             Assert.Equal(1500, engine.OverburnCD);
             Assert.False(engine.EnableCancelAutoPlay);
+
+            // A drive that nobody locked is left alone, and the engine still shuts down.
             Stop(service);
+            Assert.False(engine.Started);
         }
 
         [Fact]
