@@ -317,9 +317,8 @@ namespace Valletra.RCPlugin.RcBurnSupport
                                 else
                                     discToolsDlg = new DiscToolsDlg(drive, ToolTaskType.TT_Erase);
                                 discToolsDlg.ShowDialog();
-                                // A user cancel inside the tools dialog counts as OK here, the
-                                // same as a success, so the caller proceeds with the disc as it
-                                // is.
+                                // A user cancel inside the tools dialog counts as Cancel, with no
+                                // error shown, since the disc was not erased.
                                 if (discToolsDlg.DiscToolsDlgResult != DiscToolsDlgResult.Success && discToolsDlg.DiscToolsDlgResult != DiscToolsDlgResult.UserCancelled) 
                                 {
                                     if (discToolsDlg.DiscToolsDlgResult == DiscToolsDlgResult.IncompatibleMedia)
@@ -329,6 +328,8 @@ namespace Valletra.RCPlugin.RcBurnSupport
 
                                     MBResult = MessageBoxResult.Cancel;
                                 }
+                                else if (discToolsDlg.DiscToolsDlgResult == DiscToolsDlgResult.UserCancelled)
+                                    MBResult = MessageBoxResult.Cancel;
                                 else 
                                     MBResult = MessageBoxResult.OK;
                             }
