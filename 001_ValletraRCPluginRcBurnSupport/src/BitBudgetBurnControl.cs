@@ -51,15 +51,15 @@ namespace Valletra.RCPlugin.RcBurnSupport {
 			RoutedPropertyChangedEventArgs<ProjectTypes> args = new RoutedPropertyChangedEventArgs<ProjectTypes>(oldValue, newValue);
 			args.RoutedEvent = BitBudgetBurnControl.ProjectTypeChangedEvent;
 			RaiseEvent(args);
-			// This assignment goes through the CLR setter, so UpdateProjectTypeSettings runs even
-			// when the value was set directly on the dependency property.
-			this.ProjectType = newValue;
+			// The refresh runs here as well, so it happens even when the value was set directly on
+			// the dependency property or through a binding, which setting it again would replace.
+			UpdateProjectTypeSettings();
 		}
 
 		public ProjectTypes ProjectType {
 			get { return (ProjectTypes)GetValue(ProjectTypeProperty); }
-			// The refresh lives in the setter. A change through SetValue alone reaches it only by
-			// way of the changed callback.
+			// The setter refreshes even when the value is unchanged. A change through SetValue
+			// alone reaches the refresh by way of the changed callback.
 			set { SetValue(ProjectTypeProperty, value); UpdateProjectTypeSettings(); }
 		}
 		#endregion ProjectType
@@ -159,9 +159,9 @@ namespace Valletra.RCPlugin.RcBurnSupport {
 			RoutedPropertyChangedEventArgs<long> args = new RoutedPropertyChangedEventArgs<long>(oldValue, newValue);
 			args.RoutedEvent = BitBudgetBurnControl.ProjectUsedKBChangedEvent;
 			RaiseEvent(args);
-			// Routing back through the setter makes the bit budget refresh on bound or styled
-			// changes as well.
-			this.ProjectUsedKB = newValue;
+			// Refreshing here makes the bit budget follow bound or styled changes as well, without
+			// a local value that would replace the binding.
+			UpdateBitBudget();
 		}
 
 		public long ProjectUsedKB {
@@ -188,7 +188,7 @@ namespace Valletra.RCPlugin.RcBurnSupport {
 			RoutedPropertyChangedEventArgs<long> args = new RoutedPropertyChangedEventArgs<long>(oldValue, newValue);
 			args.RoutedEvent = BitBudgetBurnControl.ProjectUsedSectorsChangedEvent;
 			RaiseEvent(args);
-			this.ProjectUsedSectors = newValue;
+			UpdateBitBudget();
 		}
 
 		public long ProjectUsedSectors {
@@ -278,7 +278,7 @@ namespace Valletra.RCPlugin.RcBurnSupport {
 		}
 
 		/// <summary>
-		/// Unlike the other properties, this does not set the value again, because ShowError has no
+		/// Unlike some other properties, this does not set the value again, because ShowError has no
 		/// side effects in its setter.
 		/// </summary>
 		protected virtual void OnShowErrorChanged(bool oldValue, bool newValue) {
