@@ -499,7 +499,7 @@ namespace Valletra.RCPlugin.RcBurnSupport {
 				// clears HasDisc, so the check below leaves the type selector alone.
 				if ((ProjectType == ProjectTypes.BBBC_Data || ProjectType == ProjectTypes.BBBC_Audio) && !disc.Blank && !disc.Erasable) {
 					SelectDiscType(_CurrentDiscTypeId);
-				} else if (ProjectType == ProjectTypes.BBBC_Audio && disc.PhysicalType != RCEngineLib.MediaPhysicalType.PreRecorded_DVDR && disc.PhysicalType != RCEngineLib.MediaPhysicalType.Recordable_DVDR) {
+				} else if (ProjectType == ProjectTypes.BBBC_Audio && (disc.PhysicalType == RCEngineLib.MediaPhysicalType.PreRecorded_DVDR || disc.PhysicalType == RCEngineLib.MediaPhysicalType.Recordable_DVDR)) {
 					SelectDiscType("CD80");
 				} else if ((ProjectType == ProjectTypes.BBBC_Audio || ProjectType == ProjectTypes.BBBC_Data) && !disc.Blank && disc.Erasable) {
 					DiscFreeKB = DiscCapacityKB;
