@@ -382,15 +382,15 @@ namespace Valletra.RCPlugin.RcBurnSupport
                     }
 
                     // With a leading "...", dropping index 3 removes the character after the dots.
-                    // Otherwise the first four characters are replaced by "...", which throws if
-                    // the name is shorter than four characters.
+                    // Otherwise the first four characters are replaced by "...", and a name
+                    // shorter than that becomes "..." alone.
                     if (outString.StartsWith("..."))
                     {
                         outString = outString.Remove(3, 1);
                     }
                     else
                     {
-                        outString = "..." + outString.Remove(0, 4);
+                        outString = "..." + outString.Remove(0, Math.Min(4, outString.Length));
                     }
                 }
 

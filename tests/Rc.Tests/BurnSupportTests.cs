@@ -151,6 +151,7 @@ namespace Rc.Tests
             Assert.Equal("a" + sep + "..." + sep + "c" + sep + "d", DiscTaskHelper.TruncatePath(@"a\b\c\d"));
             Assert.Equal("a" + sep + "..." + sep + "d", DiscTaskHelper.TruncatePath(@"a\...\c\d"));
             Assert.Equal("...efgh", DiscTaskHelper.TruncatePath("abcdefgh"));
+            Assert.Equal("...", DiscTaskHelper.TruncatePath("abc"));
             Assert.Null(DiscTaskHelper.TruncatePath("..."));
         }
 
