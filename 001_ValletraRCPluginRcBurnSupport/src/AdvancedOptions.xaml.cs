@@ -93,8 +93,8 @@ namespace Valletra.RCPlugin.RcBurnSupport
                 }
 
                 // This handler keeps the dialog in sync when settings are reset to defaults while
-                // it is open.
-                global::RcBurnSupport.Properties.Settings.Default.PropertyChanged += new PropertyChangedEventHandler(Default_PropertyChanged);
+                // it is open. It is held weakly, so the settings do not keep a closed dialog alive.
+                PropertyChangedEventManager.AddHandler(global::RcBurnSupport.Properties.Settings.Default, new EventHandler<PropertyChangedEventArgs>(Default_PropertyChanged), String.Empty);
             }
             catch (Exception ex)
             {
@@ -121,8 +121,8 @@ namespace Valletra.RCPlugin.RcBurnSupport
 
         ~AdvancedOptions()
         {
-            // This runs only at finalization, and the static Settings.Default event keeps a
-            // reference to this dialog, so unsubscribing here does not end that reference earlier.
+            // The settings hold this dialog's handler only weakly, so nothing keeps it from being
+            // finalized; the weak event manager drops the handler once the dialog is collected.
             global::RcBurnSupport.Properties.Settings.Default.PropertyChanged -= new PropertyChangedEventHandler(Default_PropertyChanged);
         }
 
