@@ -86,10 +86,10 @@ namespace Valletra.RCPlugin.RcBurnSupport
                         case FileErrorType.FET_ISONamesFile31Chars:
                             // These numbers are passed unchanged to the localised name-length
                             // message.
-                            _DisplayText = DiscTaskHelper.LoadString("RcsErrFileNameTooLong", "212");
+                            _DisplayText = DiscTaskHelper.LoadString("RcsErrFileNameTooLong", "31");
                             break;
                         case FileErrorType.FET_ISONamesFile63Chars:
-                            _DisplayText = DiscTaskHelper.LoadString("RcsErrFileNameTooLong", "106");
+                            _DisplayText = DiscTaskHelper.LoadString("RcsErrFileNameTooLong", "63");
                             break;
                         case FileErrorType.FET_ISONamesFile128Chars:
                             _DisplayText = DiscTaskHelper.LoadString("RcsErrFileNameTooLong", "128");
