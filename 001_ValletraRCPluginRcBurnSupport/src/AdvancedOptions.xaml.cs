@@ -148,9 +148,8 @@ namespace Valletra.RCPlugin.RcBurnSupport
                 if (items != null && items2 != null)
                 {
                     int newSpeed = global::RcBurnSupport.Properties.Settings.Default.RecordSpeedCD.GetRecordSpeed(items2.StringID);
-                    // The cache is updated only for capable drives, but the combo is refreshed
-                    // regardless. The CD setup does not check CDRecorder, so the CD row still
-                    // shows for a drive that cannot burn CDs.
+                    // The cache is updated only for capable drives; the CD setup hides the row
+                    // for a drive that cannot burn CDs.
                     if (items2.CDRecorder)
                         _CDSpeeds[items2.StringID] = newSpeed;
                     _SetupCDSpeeds(items2, newSpeed);
@@ -238,8 +237,8 @@ namespace Valletra.RCPlugin.RcBurnSupport
         // when a user changes the speed, update our settings previous to saving the settings file
         private void _OnSpeedSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // All three combos are re-read on any one change, so each cache entry always mirrors
-            // what its combo currently shows.
+            // Only the combo that changed is stored, so while drives are switched the other combos,
+            // still showing the previous drive's speeds, are not stored under the new drive.
             EnginePx _EnginePx = PluginMgr.Current.ServiceList["RCEngine"].GetService(typeof(EnginePxClass)) as EnginePx;
 
             DriveItem items = (DriveItem)DriveCombobox.SelectedItem;
@@ -253,7 +252,8 @@ namespace Valletra.RCPlugin.RcBurnSupport
                     // Unboxing it into the struct throws, and the catch skips that media type.
                     KeyValuePair<string, int> speedPair = (KeyValuePair<string, int>)CDCombobox.SelectedValue;
 
-                    _CDSpeeds[selectedDrive.StringID] = speedPair.Value;
+                    if (sender == CDCombobox)
+                        _CDSpeeds[selectedDrive.StringID] = speedPair.Value;
                 }
                 catch
                 { }
@@ -262,7 +262,8 @@ namespace Valletra.RCPlugin.RcBurnSupport
                 {
                     KeyValuePair<string, int> speedPair = (KeyValuePair<string, int>)DVDCombobox.SelectedValue;
 
-                    _DVDSpeeds[selectedDrive.StringID] = speedPair.Value;
+                    if (sender == DVDCombobox)
+                        _DVDSpeeds[selectedDrive.StringID] = speedPair.Value;
                 }
                 catch
                 { }
@@ -271,7 +272,8 @@ namespace Valletra.RCPlugin.RcBurnSupport
                 {
                     KeyValuePair<string, int> speedPair = (KeyValuePair<string, int>)BDCombobox.SelectedValue;
 
-                    _BDSpeeds[selectedDrive.StringID] = speedPair.Value;
+                    if (sender == BDCombobox)
+                        _BDSpeeds[selectedDrive.StringID] = speedPair.Value;
                 }
                 catch
                 { }
@@ -359,6 +361,11 @@ namespace Valletra.RCPlugin.RcBurnSupport
 
         void _SetupCDSpeeds(DrivePx drive, int targetSpeed)
         {
+            if (drive != null && drive.CDRecorder == false)
+            {
+                drive = null;
+            }
+
             if (drive != null)
             {
 
