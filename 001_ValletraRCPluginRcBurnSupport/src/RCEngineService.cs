@@ -22,7 +22,7 @@ namespace Valletra.RCPlugin.RcBurnSupport
         /// <summary>
         /// Creates and configures the engine. All settings before Start are applied first, and the
         /// drive scan runs after registration. Returns false and clears the engine on any failure,
-        /// so Stop and GetService then see null.
+        /// shutting it down first if it was started, so Stop and GetService then see null.
         /// </summary>
         public bool Start()
         {
@@ -66,6 +66,8 @@ namespace Valletra.RCPlugin.RcBurnSupport
             catch (Exception e)
             {
                 UTrace.TraceOut.Error(e);
+                if (_PxEngine != null && _PxEngine.Started)
+                    _PxEngine.Shutdown();
                 _PxEngine = null;
                 return false;
             }
