@@ -261,7 +261,10 @@ namespace RcData
             // removal are collapsed.
             if (_PathHistory.Contains(path))
             {
+                // ToArray lists the top of the stack first, so it is reversed to push the oldest
+                // entry first and keep the order.
                 string[] existingPaths = _PathHistory.ToArray();
+                Array.Reverse(existingPaths);
 
                 string lastPath = null;
 
