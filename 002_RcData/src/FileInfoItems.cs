@@ -163,11 +163,13 @@ namespace RcData
             bool changed_path = false;
             FileContainer.RemoveFile(stripped_mpath);
             // If the removed item is the current folder or one of its ancestors, the view jumps to
-            // the root and returns true. The setter has then already redisplayed the list.
+            // the root and returns true. The setter has then already redisplayed the list, and the
+            // size is updated here.
             if (_CurrentMediaPath.TrimEnd(System.IO.Path.DirectorySeparatorChar) == stripped_mpath ||
                     _CurrentMediaPath.StartsWith(stripped_mpath + System.IO.Path.DirectorySeparatorChar))
             {
                 CurrentMediaPath = System.IO.Path.DirectorySeparatorChar.ToString();
+                UpdateContainerSize();
                 changed_path = true;
             }
             return changed_path;
