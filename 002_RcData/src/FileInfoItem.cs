@@ -65,7 +65,7 @@ namespace RcData
                                 shellFileInfo.hIcon, new Int32Rect(0, 0, 16, 16), sizeOptions);
                             // The icon handle is released once it has been copied into a WPF
                             // bitmap, so the bitmap does not depend on it.
-                            Win32.DeleteObject(shellFileInfo.hIcon);
+                            Win32.DestroyIcon(shellFileInfo.hIcon);
                         }
                     }
                 }
@@ -213,7 +213,7 @@ namespace RcData
                             {
                                 _SmallIcon = System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(
                                     shellFileInfo.hIcon, new Int32Rect(0, 0, 16, 16), sizeOptions);
-                                Win32.DeleteObject(shellFileInfo.hIcon);
+                                Win32.DestroyIcon(shellFileInfo.hIcon);
                             }
                         }
                     }

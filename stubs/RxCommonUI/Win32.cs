@@ -50,8 +50,8 @@ namespace Valletra.WPF.Windows.Interop
         [DllImport("shell32.dll", CharSet = CharSet.Auto)]
         public static extern int SHGetFileInfo(string path, uint fileAttributes, out SHFILEINFO info, uint infoSize, SHGFI flags);
 
-        [DllImport("gdi32.dll")]
-        public static extern bool DeleteObject(IntPtr handle);
+        [DllImport("user32.dll")]
+        public static extern bool DestroyIcon(IntPtr icon);
 
         [DllImport("kernel32.dll")]
         public static extern bool FileTimeToLocalFileTime(ref FILETIME fileTime, out FILETIME localFileTime);
