@@ -2382,7 +2382,7 @@ namespace RcData
                     {
                         if (QS_DateTimeCombo.Value != null)
                         {
-                            DateTime removeTZ = ((DateTime)QS_DateTimeCombo.Value).ToLocalTime();
+                            DateTime removeTZ = ((DateTime)QS_DateTimeCombo.Value).ToUniversalTime();
 
                             // Ticks count 100 ns units from year 1, so subtracting year 1601 gives
                             // a 64-bit count from 1601, split into low and high 32-bit halves. For

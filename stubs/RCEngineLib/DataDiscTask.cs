@@ -336,7 +336,7 @@ namespace RCEngineLib
                 foreach (string file in Directory.GetFiles(folder))
                 {
                     bool typeMatches = Array.Exists(category.Extensions, delegate(string ext) { return string.Equals(ext, Path.GetExtension(file), StringComparison.OrdinalIgnoreCase); });
-                    long written = File.GetLastWriteTime(file).Ticks - new DateTime(1601, 1, 1).Ticks;
+                    long written = File.GetLastWriteTimeUtc(file).ToFileTimeUtc();
                     if (typeMatches && written >= changedSince)
                     {
                         List<string> parts = new List<string>();
