@@ -60,7 +60,7 @@ namespace Sonic.PluginFramework
 					// Always true here, since LoadFile either returns an assembly or throws.
 					if (pluginAssembly != null)
 					{
-						path = String.Format("/{0};component/Resources/Text_{1}.xaml", pluginAssembly.FullName, PluginMgr.Current.Language);
+						path = String.Format("/{0};component/Resources/Text_{1}.xaml", pluginAssembly.GetName().Name, PluginMgr.Current.Language);
 					}
 					else
 					{

@@ -71,9 +71,9 @@ namespace Sonic.PluginFramework
                 string path;
 			    if (contentTask.ClassAssembly != null)
 			    {
-                    // Pack-style path into the task's own assembly, e.g. "/Asm,
-                    // Version=...;component/Resources/Text_de.xaml".
-                    path = String.Format("/{0};component/Resources/Text_{1}.xaml", contentTask.ClassAssembly.FullName ,Sonic.PluginFramework.PluginMgr.Current.Language);
+                    // Pack-style path into the task's own assembly, named by its short name, e.g.
+                    // "/Asm;component/Resources/Text_de.xaml".
+                    path = String.Format("/{0};component/Resources/Text_{1}.xaml", contentTask.ClassAssembly.GetName().Name ,Sonic.PluginFramework.PluginMgr.Current.Language);
 			    }
 			    else
 			    {
