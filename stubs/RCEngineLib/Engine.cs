@@ -227,6 +227,7 @@ namespace RCEngineLib
             }
             return value;
         }
+
         public TrayStateType TrayState { get; private set; }
 
         /// <summary>
