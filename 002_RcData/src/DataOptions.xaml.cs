@@ -35,26 +35,23 @@ namespace RcData
             myBinding.UpdateSourceTrigger = UpdateSourceTrigger.Explicit;
             DiscOpenCloseRadioList.SetBinding(Selector.SelectedIndexProperty, myBinding);
 
-            // The names do not match the settings: this combo box holds RecordType, and the two
-            // below hold RecordMode and FileSystem. Swapping a binding changes which setting a
-            // control writes.
             myBinding = new Binding("RecordType");
             myBinding.Source = RcData.Properties.Settings.Default;
             myBinding.Mode = BindingMode.TwoWay;
             myBinding.UpdateSourceTrigger = UpdateSourceTrigger.Explicit;
-            FileSystemCombox2.SetBinding(Selector.SelectedIndexProperty, myBinding);
+            TypeCombobox.SetBinding(Selector.SelectedIndexProperty, myBinding);
 
             myBinding = new Binding("RecordMode");
             myBinding.Source = RcData.Properties.Settings.Default;
             myBinding.Mode = BindingMode.TwoWay;
             myBinding.UpdateSourceTrigger = UpdateSourceTrigger.Explicit;
-            ModeCombobox2.SetBinding(Selector.SelectedIndexProperty, myBinding);
+            ModeCombobox.SetBinding(Selector.SelectedIndexProperty, myBinding);
 
             myBinding = new Binding("FileSystem");
             myBinding.Source = RcData.Properties.Settings.Default;
             myBinding.Mode = BindingMode.TwoWay;
             myBinding.UpdateSourceTrigger = UpdateSourceTrigger.Explicit;
-            TypeCombobox2.SetBinding(Selector.SelectedIndexProperty, myBinding);
+            FileSystemCombobox.SetBinding(Selector.SelectedIndexProperty, myBinding);
 
             myBinding = new Binding("VerifyDiscs");
             myBinding.Source = RcData.Properties.Settings.Default;
@@ -72,9 +69,9 @@ namespace RcData
         public void OnSave()
         {
             DiscOpenCloseRadioList.GetBindingExpression(Selector.SelectedIndexProperty).UpdateSource();
-            FileSystemCombox2.GetBindingExpression(Selector.SelectedIndexProperty).UpdateSource();
-            ModeCombobox2.GetBindingExpression(Selector.SelectedIndexProperty).UpdateSource();
-            TypeCombobox2.GetBindingExpression(Selector.SelectedIndexProperty).UpdateSource();
+            TypeCombobox.GetBindingExpression(Selector.SelectedIndexProperty).UpdateSource();
+            ModeCombobox.GetBindingExpression(Selector.SelectedIndexProperty).UpdateSource();
+            FileSystemCombobox.GetBindingExpression(Selector.SelectedIndexProperty).UpdateSource();
             VerifyDiscsCheckBox.GetBindingExpression(ToggleButton.IsCheckedProperty).UpdateSource();
         }
     }
