@@ -123,11 +123,9 @@ namespace  RcData
         /// </summary>
         private string GetTempImageName()
         {
-            string shortName;
-            shortName = string.Format("{0}{6}{1:D2}{2:D2}{3:D2}-{4:D2}{5:D2}.img",
+            return string.Format("{0}{6}{1:D2}{2:D2}{3:D2}-{4:D2}{5:D2}.img",
                 System.IO.Path.GetTempPath().TrimEnd(System.IO.Path.DirectorySeparatorChar), DateTime.Now.Year, DateTime.Now.Month,
                 DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, System.IO.Path.DirectorySeparatorChar);
-            return shortName;
 
         }
 
@@ -154,7 +152,7 @@ namespace  RcData
         /// math, so 720 of 2880 sectors gives 25. Cancellation is only reported when this callback
         /// is next invoked.
         /// </summary>
-        private void test_OnProgress(int currentSector, int totalSector, out bool cancel)
+        private void floppyReader_OnProgress(int currentSector, int totalSector, out bool cancel)
         {
             SelectCaption.Text = this.FindResource("StrReadingDisc").ToString();
             _TaskProgress.Value = (100 * currentSector) / totalSector;
@@ -176,12 +174,12 @@ namespace  RcData
             if (BootableFloppy.IsChecked == true && !_ImageRead)
             {
                 string imageName = GetTempImageName();
-                FloppyReader test = new FloppyReader();
-                test.OnProgress += new FloppyProgressEventHandler(test_OnProgress);
+                FloppyReader floppyReader = new FloppyReader();
+                floppyReader.OnProgress += new FloppyProgressEventHandler(floppyReader_OnProgress);
                 _CancelImageJob = false;
                 _RunningImageJob = true;
                 ShowProgress();
-                bool read = test.ReadImage(_FirstFloppy, imageName);
+                bool read = floppyReader.ReadImage(_FirstFloppy, imageName);
                 _RunningImageJob = false;
                 if (!read)
                 {
@@ -215,7 +213,7 @@ namespace  RcData
             if (result == MessageBoxResult.Yes)
             {
                 // This only sets a flag. The job stops when it next polls the flag through
-                // test_OnProgress.
+                // floppyReader_OnProgress.
                 _CancelImageJob = true;
             }
 
@@ -264,7 +262,7 @@ namespace  RcData
             SelectCaption.Visibility = System.Windows.Visibility.Visible;
             ImagePath.Visibility = Visibility.Visible;
 
-            _TaskProgress.IsEnabled = false; ;
+            _TaskProgress.IsEnabled = false;
             _ProgressStatus.IsEnabled = false;
             BrowseImage.IsEnabled = true;
             OKButton.IsEnabled = true;
