@@ -2132,29 +2132,29 @@ namespace RcData
             // Builds the Quick Find category list. Each category has extensions and one default
             // folder. A custom source picked by the user replaces these folders at scan time.
             string StrCatEmail = (string)FindResource("StrCatEmail");
-            string[] cat2Extensions = { ".pst", ".msg", ".att", ".mbx", ".mim", ".mime", ".mlm", ".wcm", ".dbx", ".pfc" };
-            string[] cat2Paths = { Environment.GetFolderPath(Environment.SpecialFolder.Personal) };
-            QS_CategoryItem cat2 = new QS_CategoryItem(StrCatEmail, cat2Extensions, cat2Paths);
+            string[] emailExtensions = { ".pst", ".msg", ".att", ".mbx", ".mim", ".mime", ".mlm", ".wcm", ".dbx", ".pfc" };
+            string[] emailPaths = { Environment.GetFolderPath(Environment.SpecialFolder.Personal) };
+            QS_CategoryItem emailCategory = new QS_CategoryItem(StrCatEmail, emailExtensions, emailPaths);
 
             string StrCatFinancial = (string)FindResource("StrCatFinancial");
-            string[] cat3Extensions = { ".qdb", ".qmd", ".mn4", ".mny", ".tax", ".txf", ".qbw" };
-            string[] cat3Paths = { Environment.GetFolderPath(Environment.SpecialFolder.Personal) };
-            QS_CategoryItem cat3 = new QS_CategoryItem(StrCatFinancial, cat3Extensions, cat3Paths);
+            string[] financialExtensions = { ".qdb", ".qmd", ".mn4", ".mny", ".tax", ".txf", ".qbw" };
+            string[] financialPaths = { Environment.GetFolderPath(Environment.SpecialFolder.Personal) };
+            QS_CategoryItem financialCategory = new QS_CategoryItem(StrCatFinancial, financialExtensions, financialPaths);
 
             string StrCatMusic = (string)FindResource("StrCatMusic");
-            string[] cat4Extensions = { ".wav", ".mp3", ".wma", ".ogg", ".aac", ".m4a", ".m4p", ".wpl", ".asx", ".m3u", ".flac" };
-            string[] cat4Paths = { Environment.GetFolderPath(Environment.SpecialFolder.MyMusic) };
-            QS_CategoryItem cat4 = new QS_CategoryItem(StrCatMusic, cat4Extensions, cat4Paths);
+            string[] musicExtensions = { ".wav", ".mp3", ".wma", ".ogg", ".aac", ".m4a", ".m4p", ".wpl", ".asx", ".m3u", ".flac" };
+            string[] musicPaths = { Environment.GetFolderPath(Environment.SpecialFolder.MyMusic) };
+            QS_CategoryItem musicCategory = new QS_CategoryItem(StrCatMusic, musicExtensions, musicPaths);
 
             string StrCatPhotos = (string)FindResource("StrCatPhotos");
-            string[] cat5Extensions = { ".jpg", ".jpeg", ".tif", ".tiff", ".bmp", ".gif" };
-            string[] cat5Paths = { Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) };
-            QS_CategoryItem cat5 = new QS_CategoryItem(StrCatPhotos, cat5Extensions, cat5Paths);
+            string[] photosExtensions = { ".jpg", ".jpeg", ".tif", ".tiff", ".bmp", ".gif" };
+            string[] photosPaths = { Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) };
+            QS_CategoryItem photosCategory = new QS_CategoryItem(StrCatPhotos, photosExtensions, photosPaths);
 
             string StrCatProductivity = (string)FindResource("StrCatProductivity");
-            string[] cat6Extensions = { ".xls", ".doc", ".ppt", ".pps", ".pdf", ".rtf", ".mpp", ".wps", ".wks", ".wp", ".wpd", ".wp6" };
-            string[] cat6Paths = { Environment.GetFolderPath(Environment.SpecialFolder.Personal) };
-            QS_CategoryItem cat6 = new QS_CategoryItem(StrCatProductivity, cat6Extensions, cat6Paths);
+            string[] productivityExtensions = { ".xls", ".doc", ".ppt", ".pps", ".pdf", ".rtf", ".mpp", ".wps", ".wks", ".wp", ".wpd", ".wp6" };
+            string[] productivityPaths = { Environment.GetFolderPath(Environment.SpecialFolder.Personal) };
+            QS_CategoryItem productivityCategory = new QS_CategoryItem(StrCatProductivity, productivityExtensions, productivityPaths);
 
             //The Vista/Win 7 'Videos' folder location is localized; re-blt path (Root is same; Videos is localized string)
             string vidsPath = string.Format("{0}{1}{2}", Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.Personal).TrimEnd(Path.DirectorySeparatorChar)), Path.DirectorySeparatorChar, FindResource("StrVistaVideosFolder"));
@@ -2165,23 +2165,23 @@ namespace RcData
             }
 
             string StrCatVideo = (string)FindResource("StrCatVideo");
-            string[] cat7Extensions = { ".asf", ".avi", ".dv", ".m1p", ".m1v", ".m2p", ".m2v", ".mov", ".mp2", ".mp4", ".mpg", ".mpeg", ".mpv", ".qt", ".vbs", ".wmv", ".xtl" };
-            string[] cat7Paths = { vidsPath };
-            QS_CategoryItem cat7 = new QS_CategoryItem(StrCatVideo, cat7Extensions, cat7Paths);
+            string[] videoExtensions = { ".asf", ".avi", ".dv", ".m1p", ".m1v", ".m2p", ".m2v", ".mov", ".mp2", ".mp4", ".mpg", ".mpeg", ".mpv", ".qt", ".vbs", ".wmv", ".xtl" };
+            string[] videoPaths = { vidsPath };
+            QS_CategoryItem videoCategory = new QS_CategoryItem(StrCatVideo, videoExtensions, videoPaths);
 
             string StrCatMyRecordedTV = (string)FindResource("StrCatMyRecordedTV");
-            string[] cat8Extensions = { ".dvr-ms" };
-            string[] cat8Paths = { Environment.GetFolderPath(Environment.SpecialFolder.Personal) };
-            QS_CategoryItem cat8 = new QS_CategoryItem(StrCatMyRecordedTV, cat8Extensions, cat8Paths);
+            string[] recordedTVExtensions = { ".dvr-ms" };
+            string[] recordedTVPaths = { Environment.GetFolderPath(Environment.SpecialFolder.Personal) };
+            QS_CategoryItem recordedTVCategory = new QS_CategoryItem(StrCatMyRecordedTV, recordedTVExtensions, recordedTVPaths);
 
             QS_CategoryView.Items.Clear();
-            QS_CategoryView.Items.Add(cat2);
-            QS_CategoryView.Items.Add(cat3);
-            QS_CategoryView.Items.Add(cat4);
-            QS_CategoryView.Items.Add(cat5);
-            QS_CategoryView.Items.Add(cat6);
-            QS_CategoryView.Items.Add(cat7);
-            QS_CategoryView.Items.Add(cat8);
+            QS_CategoryView.Items.Add(emailCategory);
+            QS_CategoryView.Items.Add(financialCategory);
+            QS_CategoryView.Items.Add(musicCategory);
+            QS_CategoryView.Items.Add(photosCategory);
+            QS_CategoryView.Items.Add(productivityCategory);
+            QS_CategoryView.Items.Add(videoCategory);
+            QS_CategoryView.Items.Add(recordedTVCategory);
 
             QS_PopulateSearchCombo();
 
