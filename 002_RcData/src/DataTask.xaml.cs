@@ -228,8 +228,8 @@ namespace RcData
             }
             else
             {
-                MessageBoxResult result3 = Valletra.WPF.Windows.MessageBoxWindow.Show(msg, MessageBoxButton.YesNo, MessageBoxImage.Question);
-                if (result3 == MessageBoxResult.Yes)
+                MessageBoxResult answer = Valletra.WPF.Windows.MessageBoxWindow.Show(msg, MessageBoxButton.YesNo, MessageBoxImage.Question);
+                if (answer == MessageBoxResult.Yes)
                 {
                     res = ReplaceResultType.kReplace;
                 }
@@ -863,8 +863,8 @@ namespace RcData
                         }
                         else
                         {
-                            MessageBoxResult res2 = MessageBoxWindow.Show(DiscTaskHelper.LoadString("RcsConfirmCancel"), MessageBoxButton.YesNo, MessageBoxImage.Asterisk);
-                            if (res2 == MessageBoxResult.Yes)
+                            MessageBoxResult cancelResult = MessageBoxWindow.Show(DiscTaskHelper.LoadString("RcsConfirmCancel"), MessageBoxButton.YesNo, MessageBoxImage.Asterisk);
+                            if (cancelResult == MessageBoxResult.Yes)
                             {
                                 cancelled = true;
                             }
@@ -874,15 +874,15 @@ namespace RcData
                     if (doNextDisc)
                     {
                         // _CurrentSpanDisc is now the zero-based index of the next disc.
-                        ProjectResultType sprres = _DataTask.RecordDisc(_SpanningStartFlags, _CurrentSpanDisc);
-                        if (sprres != ProjectResultType.kSuccess)
+                        ProjectResultType recordResult = _DataTask.RecordDisc(_SpanningStartFlags, _CurrentSpanDisc);
+                        if (recordResult != ProjectResultType.kSuccess)
                         {
                             // Spanning state is released on every exit path so the next job starts
                             // without a catalog.
                             _DataTask.EnableSpreading = false;
                             _DataTask.UnsetupCatalog();
                             TaskState = TaskState.Undefined;
-                            ShowStartupError(sprres);
+                            ShowStartupError(recordResult);
                         }
                     }
                     else
