@@ -131,10 +131,10 @@ namespace Valletra.RCPlugin.RcBurnSupport
         private void Default_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             DriveList items = Resources["MyRecorderList"] as DriveList;
-            DrivePx items2 = null;
+            DrivePx selectedDrive = null;
             if (items != null)
             {
-                items2 = items.GetSelectedDrive();
+                selectedDrive = items.GetSelectedDrive();
             }
 
             // if one of our settings were restored from default, we need to update
@@ -145,34 +145,34 @@ namespace Valletra.RCPlugin.RcBurnSupport
             }
             else if (e.PropertyName == "RecordSpeedCD")
             {
-                if (items != null && items2 != null)
+                if (items != null && selectedDrive != null)
                 {
-                    int newSpeed = global::RcBurnSupport.Properties.Settings.Default.RecordSpeedCD.GetRecordSpeed(items2.StringID);
+                    int newSpeed = global::RcBurnSupport.Properties.Settings.Default.RecordSpeedCD.GetRecordSpeed(selectedDrive.StringID);
                     // The cache is updated only for capable drives; the CD setup hides the row
                     // for a drive that cannot burn CDs.
-                    if (items2.CDRecorder)
-                        _CDSpeeds[items2.StringID] = newSpeed;
-                    _SetupCDSpeeds(items2, newSpeed);
+                    if (selectedDrive.CDRecorder)
+                        _CDSpeeds[selectedDrive.StringID] = newSpeed;
+                    _SetupCDSpeeds(selectedDrive, newSpeed);
                 }
             }
             else if (e.PropertyName == "RecordSpeedDVD")
             {
-                if (items != null && items2 != null)
+                if (items != null && selectedDrive != null)
                 {
-                    int newSpeed = global::RcBurnSupport.Properties.Settings.Default.RecordSpeedDVD.GetRecordSpeed(items2.StringID);
-                    if (items2.DVDRecorder)
-                        _DVDSpeeds[items2.StringID] = newSpeed;
-                    _SetupDVDSpeeds(items2, newSpeed);
+                    int newSpeed = global::RcBurnSupport.Properties.Settings.Default.RecordSpeedDVD.GetRecordSpeed(selectedDrive.StringID);
+                    if (selectedDrive.DVDRecorder)
+                        _DVDSpeeds[selectedDrive.StringID] = newSpeed;
+                    _SetupDVDSpeeds(selectedDrive, newSpeed);
                 }
             }
             else if (e.PropertyName == "RecordSpeedBD")
             {
-                if (items != null && items2 != null)
+                if (items != null && selectedDrive != null)
                 {
-                    int newSpeed = global::RcBurnSupport.Properties.Settings.Default.RecordSpeedBD.GetRecordSpeed(items2.StringID);
-                    if (items2.BDRecorder)
-                        _BDSpeeds[items2.StringID] = newSpeed;
-                    _SetupBDSpeeds(items2, newSpeed);
+                    int newSpeed = global::RcBurnSupport.Properties.Settings.Default.RecordSpeedBD.GetRecordSpeed(selectedDrive.StringID);
+                    if (selectedDrive.BDRecorder)
+                        _BDSpeeds[selectedDrive.StringID] = newSpeed;
+                    _SetupBDSpeeds(selectedDrive, newSpeed);
                 }
             }
         }
@@ -241,10 +241,10 @@ namespace Valletra.RCPlugin.RcBurnSupport
             // still showing the previous drive's speeds, are not stored under the new drive.
             EnginePx _EnginePx = PluginMgr.Current.ServiceList["RCEngine"].GetService(typeof(EnginePxClass)) as EnginePx;
 
-            DriveItem items = (DriveItem)DriveCombobox.SelectedItem;
-            if (items != null)
+            DriveItem driveItem = (DriveItem)DriveCombobox.SelectedItem;
+            if (driveItem != null)
             {
-                DrivePx selectedDrive = _EnginePx.get_drive(items.EngineIndex);
+                DrivePx selectedDrive = _EnginePx.get_drive(driveItem.EngineIndex);
 
                 try
                 {
@@ -379,7 +379,7 @@ namespace Valletra.RCPlugin.RcBurnSupport
                     // int.MinValue stands for "Max" and never equals a real drive speed. A saved
                     // int.MinValue therefore selects this entry only through the index-0 default.
                     KeyValuePair<string, int> pair = new KeyValuePair<string, int>("Max", int.MinValue);
-                    int curIndex = CDCombobox.Items.Add(pair);
+                    CDCombobox.Items.Add(pair);
                 }
 
                 Array speedArray = drive.get_DisplayMediaSpeeds(DisplayMediaSpeedsType.dmsTypeCD);
@@ -419,7 +419,7 @@ namespace Valletra.RCPlugin.RcBurnSupport
                 // add a max item
                 {
                     KeyValuePair<string, int> pair = new KeyValuePair<string, int>("Max", int.MinValue);
-                    int curIndex = DVDCombobox.Items.Add(pair);
+                    DVDCombobox.Items.Add(pair);
                 }
 
                 Array speedArray = drive.get_DisplayMediaSpeeds(DisplayMediaSpeedsType.dmsTypeDVD);
@@ -465,7 +465,7 @@ namespace Valletra.RCPlugin.RcBurnSupport
                 // add a max item
                 {
                     KeyValuePair<string, int> pair = new KeyValuePair<string, int>("Max", int.MinValue);
-                    int curIndex = BDCombobox.Items.Add(pair);                
+                    BDCombobox.Items.Add(pair);
                 }
 
                 Array speedArray = drive.get_DisplayMediaSpeeds(DisplayMediaSpeedsType.dmsTypeBD);
