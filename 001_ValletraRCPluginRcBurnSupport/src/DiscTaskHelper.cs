@@ -23,7 +23,7 @@ namespace Valletra.RCPlugin.RcBurnSupport
         /// <summary>
         /// Audio sector rate: 75 sectors make one second of disc time.
         /// </summary>
-        private const long SECTORS_PER_SECOND = (long)75;
+        private const long SECTORS_PER_SECOND = 75;
 
         /// <summary>
         /// Picks the largest unit that keeps the value at or above 1, so 1536 KB becomes "1.5" MB

@@ -34,10 +34,7 @@ namespace Valletra.RCPlugin.RcBurnSupport
             get 
             {
                 // A new ReadOnlySettings instance is created on every access.
-                ReadOnlySettings roSettings = new ReadOnlySettings();
-                IReadOnlySettings retValue = roSettings as IReadOnlySettings;
-
-                return retValue;
+                return new ReadOnlySettings();
             }
         }
     }
