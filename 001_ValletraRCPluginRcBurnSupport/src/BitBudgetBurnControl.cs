@@ -574,8 +574,8 @@ namespace Valletra.RCPlugin.RcBurnSupport {
 				string defFmt = "{0}";
 				// These format strings come from resources and take the amount first and the
 				// capacity second.
-				String fmtNoRemaining1 = this.TryFindResource("BurnSupport_FmtCapOver") as string;
-				String fmtRemaining1 = this.TryFindResource("BurnSupport_FmtCapFree") as string;
+				String fmtNoRemaining = this.TryFindResource("BurnSupport_FmtCapOver") as string;
+				String fmtRemaining = this.TryFindResource("BurnSupport_FmtCapFree") as string;
 
 				// Audio projects are measured in sectors and shown as play time. Every other type
 				// is measured in KB.
@@ -590,7 +590,7 @@ namespace Valletra.RCPlugin.RcBurnSupport {
 						} else {
 							string cap = DiscTaskHelper.FormatTime(DiscCapacitySectors);
 							string free = DiscTaskHelper.FormatTime(DiscFreeSectors);
-							SpaceDisplayText = String.Format(fmtRemaining1, free, cap);
+							SpaceDisplayText = String.Format(fmtRemaining, free, cap);
 						}
 					} else if (ProjectUsedSectors > DiscFreeSectors) {
 						// we've overfilled, show error state
@@ -598,14 +598,14 @@ namespace Valletra.RCPlugin.RcBurnSupport {
 						ShowError = true;
 						string cap = DiscTaskHelper.FormatTime(DiscCapacitySectors);
 						string remaining = DiscTaskHelper.FormatTime(ProjectUsedSectors - DiscFreeSectors);
-						SpaceDisplayText = String.Format(fmtNoRemaining1, remaining, cap);
+						SpaceDisplayText = String.Format(fmtNoRemaining, remaining, cap);
 					} else {
 						// The fill is relative to free space, not to capacity. For example, 300000
 						// sectors used of 360000 free gives about 83.3 percent.
 						FillPercent = ((float)ProjectUsedSectors / (float)DiscFreeSectors) * 100d;
 						string cap = DiscTaskHelper.FormatTime(DiscCapacitySectors);
 						string free = DiscTaskHelper.FormatTime(DiscFreeSectors - ProjectUsedSectors);
-						SpaceDisplayText = String.Format(fmtRemaining1, free, cap);
+						SpaceDisplayText = String.Format(fmtRemaining, free, cap);
 					}
 				} else {
 					if (ProjectUsedKB <= 0 || DiscFreeKB <= 0) {
@@ -616,7 +616,7 @@ namespace Valletra.RCPlugin.RcBurnSupport {
 						} else {
 							string cap = DiscTaskHelper.FormatKB(DiscCapacityKB);
 							string free = DiscTaskHelper.FormatKB(DiscFreeKB);
-							SpaceDisplayText = String.Format(fmtRemaining1, free, cap);
+							SpaceDisplayText = String.Format(fmtRemaining, free, cap);
 						}
 					} else if (ProjectUsedKB > DiscFreeKB) {
 						// we've overfilled, show error state
@@ -624,14 +624,14 @@ namespace Valletra.RCPlugin.RcBurnSupport {
 						ShowError = true;
 						string cap = DiscTaskHelper.FormatKB(DiscCapacityKB);
 						string remaining = DiscTaskHelper.FormatKB(ProjectUsedKB - DiscFreeKB);
-						SpaceDisplayText = String.Format(fmtNoRemaining1, remaining, cap);
+						SpaceDisplayText = String.Format(fmtNoRemaining, remaining, cap);
 					} else {
 						// The fill is relative to free KB. For example, 1500 KB used of 2000 KB
 						// free gives 75 percent and shows 500 KB free.
 						FillPercent = ((float)ProjectUsedKB / (float)DiscFreeKB) * 100d;
 						string cap = DiscTaskHelper.FormatKB(DiscCapacityKB);
 						string free = DiscTaskHelper.FormatKB(DiscFreeKB - ProjectUsedKB);
-						SpaceDisplayText = String.Format(fmtRemaining1, free, cap);
+						SpaceDisplayText = String.Format(fmtRemaining, free, cap);
 					}
 				}
 			}
