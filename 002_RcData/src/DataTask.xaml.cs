@@ -807,7 +807,7 @@ namespace RcData
 
         #endregion
 
-        #region RcControlBase Support
+        #region RcTaskUI Support
 
         //--------------------------------------------------------
 

@@ -20,7 +20,7 @@ namespace RcData
     /// </summary>
     public class FileInfoItem
     {
-        #region Construotr and private data
+        #region Constructor and private data
 
         // private data:
         private string _DisplayName;
