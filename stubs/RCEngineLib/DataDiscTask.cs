@@ -267,7 +267,7 @@ namespace RCEngineLib
 
         /// <summary>
         /// Walks the folders for files of each category's extensions changed since the given time
-        /// (a local file time; 0 for any), and adds them below a root folder named after the
+        /// (a UTC file time; 0 for any), and adds them below a root folder named after the
         /// category, keeping the folders they were found in.
         /// </summary>
         public void Scan(ScanFlagType flags, string[] includePaths, int changedSinceLow, int changedSinceHigh)
@@ -335,9 +335,9 @@ namespace RCEngineLib
             {
                 foreach (string file in Directory.GetFiles(folder))
                 {
-                    bool typeMatches = Array.Exists(category.Extensions, delegate(string ext) { return string.Equals(ext, Path.GetExtension(file), StringComparison.OrdinalIgnoreCase); });
-                    long written = File.GetLastWriteTimeUtc(file).ToFileTimeUtc();
-                    if (typeMatches && written >= changedSince)
+                    string extension = Path.GetExtension(file);
+                    bool typeMatches = Array.Exists(category.Extensions, delegate(string ext) { return string.Equals(ext, extension, StringComparison.OrdinalIgnoreCase); });
+                    if (typeMatches && File.GetLastWriteTimeUtc(file).ToFileTimeUtc() >= changedSince)
                     {
                         List<string> parts = new List<string>();
                         parts.Add(file);

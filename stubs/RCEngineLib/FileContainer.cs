@@ -286,9 +286,10 @@ namespace RCEngineLib
                 return false;
             }
             Queue<FileInfoPx> found = new Queue<FileInfoPx>();
+            string folderPath = FolderPath(mediaPath);
             foreach (Entry child in folder.Children)
             {
-                found.Enqueue(Snapshot(child, FolderPath(mediaPath)));
+                found.Enqueue(Snapshot(child, folderPath));
             }
             handle = ++_LastHandle;
             _Finds[handle] = found;
