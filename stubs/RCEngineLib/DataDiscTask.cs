@@ -272,7 +272,7 @@ namespace RCEngineLib
         /// </summary>
         public void Scan(ScanFlagType flags, string[] includePaths, int changedSinceLow, int changedSinceHigh)
         {
-            long changedSince = (long)(uint)changedSinceHigh << 32 | (uint)changedSinceLow;
+            long changedSince = FileInfoPx.Join(changedSinceHigh, changedSinceLow);
             if (OnScanStart != null)
             {
                 OnScanStart(true);

@@ -29,7 +29,15 @@ namespace RCEngineLib
 
         internal long FileSize
         {
-            get { return (long)(uint)FileSizeHi << 32 | (uint)FileSizeLo; }
+            get { return Join(FileSizeHi, FileSizeLo); }
+        }
+
+        /// <summary>
+        /// The 64-bit value whose 32-bit halves the engine hands over as two ints.
+        /// </summary>
+        internal static long Join(int high, int low)
+        {
+            return (long)(uint)high << 32 | (uint)low;
         }
     }
 
@@ -199,7 +207,7 @@ namespace RCEngineLib
             folder.Name = names[names.Length - 1];
             folder.IsFolder = true;
             folder.Attributes = (FileAttributeType)attributes;
-            folder.WriteTime = (long)(uint)dateHigh << 32 | (uint)dateLow;
+            folder.WriteTime = FileInfoPx.Join(dateHigh, dateLow);
             parent.Children.Remove(parent.Child(folder.Name));
             parent.Children.Add(folder);
         }
@@ -254,7 +262,7 @@ namespace RCEngineLib
                         child.IsFolder = !last || (info.Attributes & FileAttributeType.kFileAttrDirectory) != 0;
                         child.Source = child.IsFolder ? null : info.SourcePath;
                         child.Size = child.IsFolder ? 0 : info.FileSize;
-                        child.WriteTime = (long)(uint)info.WriteTimeHi << 32 | (uint)info.WriteTimeLo;
+                        child.WriteTime = FileInfoPx.Join(info.WriteTimeHi, info.WriteTimeLo);
                         child.Attributes = (last ? info.Attributes : 0) | FileAttributeType.FAT_ON_DISC;
                         folder.Children.Add(child);
                     }
